@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace RocketSketch
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -513,7 +513,9 @@ namespace RocketSketch.ViewModel
         /// </summary>
         void Cleanup()
         {
+            RemoveChild(Settings);
             Settings = new SimulationSettingsViewModel();
+            AddChild(Settings);
             CWValue = 0.5;
             SelectMotor = null;
 

@@ -106,6 +106,20 @@ D12 24 70 0-P 0.0211 0.0424 Estes
         }
 
         [Fact]
+        public void ShippedMotorFilesAreRead()
+        {
+            var database = new MotorDatabase();
+
+            Assert.True(database.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data")));
+            Assert.Equal(new[] { "motors.eng", "motors.json", "motors.rse" }, database.Providers.Select(p => p.Name).OrderBy(n => n));
+            foreach (MotorProvider provider in database.Providers)
+            {
+                Assert.True(provider.Motors.Length >= 2);
+                Assert.All(provider.Motors, m => Assert.True(m.Impulse > 0 && m.NumDelays > 0 && m.PropellantWeight > 0 && m.BodyWeight > 0));
+            }
+        }
+
+        [Fact]
         public void MissingFolderFailsToLoad()
         {
             var database = new MotorDatabase();

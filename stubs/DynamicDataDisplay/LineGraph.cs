@@ -2,7 +2,6 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
-using System.Windows.Shapes;
 using Microsoft.Research.DynamicDataDisplay.DataSources;
 
 namespace Microsoft.Research.DynamicDataDisplay
@@ -10,10 +9,9 @@ namespace Microsoft.Research.DynamicDataDisplay
     /// <summary>
     /// The points of a data source joined by straight lines.
     /// </summary>
-    public class LineGraph : Shape, IPlotterElement
+    public class LineGraph : ViewportShape
     {
         private readonly IPointDataSource source;
-        private CoordinateTransform transform;
 
         public LineGraph(IPointDataSource source, Color color, double thickness, string description)
         {
@@ -25,16 +23,9 @@ namespace Microsoft.Research.DynamicDataDisplay
 
         public string Description { get; private set; }
 
-        public IEnumerable<Point> DataPoints
+        public override IEnumerable<Point> DataPoints
         {
             get { return source.GetPoints(); }
-        }
-
-        public void Update(CoordinateTransform transform)
-        {
-            this.transform = transform;
-            InvalidateMeasure();
-            InvalidateVisual();
         }
 
         protected override Geometry DefiningGeometry
@@ -42,7 +33,7 @@ namespace Microsoft.Research.DynamicDataDisplay
             get
             {
                 var geometry = new StreamGeometry();
-                if (transform == null)
+                if (Transform == null)
                     return geometry;
 
                 using (StreamGeometryContext context = geometry.Open())
@@ -51,9 +42,9 @@ namespace Microsoft.Research.DynamicDataDisplay
                     foreach (Point p in source.GetPoints())
                     {
                         if (first)
-                            context.BeginFigure(transform.DataToScreen(p), false, false);
+                            context.BeginFigure(Transform.DataToScreen(p), false, false);
                         else
-                            context.LineTo(transform.DataToScreen(p), true, false);
+                            context.LineTo(Transform.DataToScreen(p), true, false);
                         first = false;
                     }
                 }

@@ -2,18 +2,16 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
-using System.Windows.Shapes;
 
 namespace Microsoft.Research.DynamicDataDisplay.Charts
 {
     /// <summary>
     /// A straight line between two points in data coordinates.
     /// </summary>
-    public class Segment : Shape, IPlotterElement
+    public class Segment : ViewportShape
     {
         private readonly Point start;
         private readonly Point end;
-        private CoordinateTransform transform;
 
         public Segment(Point start, Point end)
         {
@@ -21,25 +19,18 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
             this.end = end;
         }
 
-        public IEnumerable<Point> DataPoints
+        public override IEnumerable<Point> DataPoints
         {
             get { return new[] { start, end }; }
-        }
-
-        public void Update(CoordinateTransform transform)
-        {
-            this.transform = transform;
-            InvalidateMeasure();
-            InvalidateVisual();
         }
 
         protected override Geometry DefiningGeometry
         {
             get
             {
-                if (transform == null)
+                if (Transform == null)
                     return Geometry.Empty;
-                return new LineGeometry(transform.DataToScreen(start), transform.DataToScreen(end));
+                return new LineGeometry(Transform.DataToScreen(start), Transform.DataToScreen(end));
             }
         }
     }

@@ -31,7 +31,6 @@ namespace Microsoft.SplashScreenSample.Wic.ComTypes
     internal enum WICDecodeOptions
     {
         WICDecodeMetadataCacheOnDemand = 0x00000000,
-        WICDecodeMetadataCacheOnLoad = 0x00000001,
     }
 
     internal enum DitherType

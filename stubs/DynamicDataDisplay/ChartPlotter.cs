@@ -107,10 +107,12 @@ namespace Microsoft.Research.DynamicDataDisplay
                     area.Children.Remove(element);
             if (e.NewItems != null)
                 foreach (UIElement element in e.NewItems)
+                {
                     area.Children.Add(element);
+                    ((IPlotterElement)element).Update(viewport.Transform);
+                }
 
             legend.Show(children.OfType<LineGraph>());
-            Update();
         }
 
         private void Update()

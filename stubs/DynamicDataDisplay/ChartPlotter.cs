@@ -22,7 +22,7 @@ namespace Microsoft.Research.DynamicDataDisplay
     public class ChartPlotter : ContentControl
     {
         private readonly Grid layout = new Grid();
-        private readonly Canvas area = new Canvas { ClipToBounds = true };
+        private readonly Canvas area = new Canvas { ClipToBounds = true, Background = Brushes.Transparent };
         private readonly ObservableCollection<IPlotterElement> children = new ObservableCollection<IPlotterElement>();
         private readonly Viewport2D viewport = new Viewport2D();
         private readonly Legend legend = new Legend();
@@ -42,6 +42,12 @@ namespace Microsoft.Research.DynamicDataDisplay
 
             children.CollectionChanged += Children_CollectionChanged;
             area.SizeChanged += (s, e) => Update();
+            // While fitted, a restriction cleared or added shapes the view at once.
+            viewport.Restrictions.CollectionChanged += (s, e) =>
+            {
+                if (viewport.IsFittedToView)
+                    FitToView();
+            };
         }
 
         public ObservableCollection<IPlotterElement> Children

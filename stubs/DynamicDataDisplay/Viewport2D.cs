@@ -1,6 +1,7 @@
 // Stand-in for DynamicDataDisplay's viewport, its coordinate transform and the plotter element
 // contract, written from RocketSketch's callers.
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Windows;
 using Microsoft.Research.DynamicDataDisplay.ViewportRestrictions;
 
@@ -21,10 +22,10 @@ namespace Microsoft.Research.DynamicDataDisplay
     /// </summary>
     public class Viewport2D
     {
-        private readonly List<IViewportRestriction> restrictions = new List<IViewportRestriction>();
+        private readonly ObservableCollection<IViewportRestriction> restrictions = new ObservableCollection<IViewportRestriction>();
         private Rect visible = new Rect(0, 0, 1, 1);
 
-        public IList<IViewportRestriction> Restrictions
+        public ObservableCollection<IViewportRestriction> Restrictions
         {
             get { return restrictions; }
         }

@@ -38,56 +38,58 @@ namespace RocketSketch.Data
                         db = (RocketSketch.Data.rse.Database)ser.Deserialize(xmlReader);
                     }
                 }
+
+                foreach (Data.rse.Motor m in db.motors)
+                {
+                    Motor mr = new Motor();
+                    mr.Name = m.code; 
+                    mr.Producer = m.manufacturer;
+                    mr.PropellantWeight = m.prop_weight * 0.001;
+                    // The body mass is the initial mass minus the propellant mass. For example, 24 g -
+                    // 10 g gives 0.014 kg.
+                    mr.BodyWeight = (m.start_weight - m.prop_weight) * 0.001;
+
+                    mr.Diameter = m.diameter;
+                    mr.Length = m.length;
+                    mr.ThrustCurve = new Point[m.points.Length];
+
+                    for (int i = 0; i < m.points.Length; i++)
+                    {
+                        mr.ThrustCurve[i] = new Point(m.points[i].time, m.points[i].force);
+                    }
+
+                    // A delay string of exactly "1000" skips delay parsing. Otherwise the string is
+                    // split on commas, only positive values are kept, and Delays stays unset when none
+                    // remain.
+                    if (m.delays != "1000")
+                    {
+                        string[] delay_ar = m.delays.Split(',');
+                        List<double> vals = new List<double>();
+                    
+                        foreach (string delay in delay_ar)
+                        {
+                            // Parsing uses the invariant culture so that "." is always the decimal
+                            // separator. A non-numeric entry throws here, outside the try block.
+                            double d = double.Parse(delay, System.Globalization.CultureInfo.InvariantCulture);
+                            if (d > 0) vals.Add(d);
+                        }
+
+                        if (vals.Count > 0)
+                        {
+                            mr.Delays = vals.ToArray();
+                        }
+                    }
+                
+                    mr.Provider = this;
+                    motors.Add(mr);
+                }
             }
             catch (Exception)
             {
-                // A file that cannot be read or parsed gives false instead of an exception.
+                // A file that cannot be read or parsed, or an engine without data or delays,
+                // gives false instead of an exception and leaves the provider empty.
+                motors.Clear();
                 return false;
-            }
-
-            foreach (Data.rse.Motor m in db.motors)
-            {
-                Motor mr = new Motor();
-                mr.Name = m.code; 
-                mr.Producer = m.manufacturer;
-                mr.PropellantWeight = m.prop_weight * 0.001;
-                // The body mass is the initial mass minus the propellant mass. For example, 24 g -
-                // 10 g gives 0.014 kg.
-                mr.BodyWeight = (m.start_weight - m.prop_weight) * 0.001;
-
-                mr.Diameter = m.diameter;
-                mr.Length = m.length;
-                mr.ThrustCurve = new Point[m.points.Length];
-
-                for (int i = 0; i < m.points.Length; i++)
-                {
-                    mr.ThrustCurve[i] = new Point(m.points[i].time, m.points[i].force);
-                }
-
-                // A delay string of exactly "1000" skips delay parsing. Otherwise the string is
-                // split on commas, only positive values are kept, and Delays stays unset when none
-                // remain.
-                if (m.delays != "1000")
-                {
-                    string[] delay_ar = m.delays.Split(',');
-                    List<double> vals = new List<double>();
-                    
-                    foreach (string delay in delay_ar)
-                    {
-                        // Parsing uses the invariant culture so that "." is always the decimal
-                        // separator. A non-numeric entry throws here, outside the try block.
-                        double d = double.Parse(delay, System.Globalization.CultureInfo.InvariantCulture);
-                        if (d > 0) vals.Add(d);
-                    }
-
-                    if (vals.Count > 0)
-                    {
-                        mr.Delays = vals.ToArray();
-                    }
-                }
-                
-                mr.Provider = this;
-                motors.Add(mr);
             }
 
             return true;

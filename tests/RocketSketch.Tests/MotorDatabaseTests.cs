@@ -100,6 +100,10 @@ D12 24 70 0-P 0.0211 0.0424 Estes
             var motors = LoadMotors(
                 "broken.eng", "this is no motor file",
                 "broken.rse", "<engine-database><engine-list>",
+                "nocurve.json", @"[{ ""name"": ""C6"", ""producer"": ""Estes"", ""weight_common"": 0.0241,
+                    ""weight_propellant"": 0.0108, ""diameter"": 18, ""length"": 70 }]",
+                "nodata.rse", @"<engine-database><engine-list><engine code=""C6"" mfg=""Estes"" delays=""3""
+                    dia=""18"" len=""70"" initWt=""24.1"" propWt=""10.8"" /></engine-list></engine-database>",
                 "good.eng", "A8 18 70 3 0.0031 0.0163 Estes\n0.3 10\n");
 
             Assert.Equal("A8", motors.Single().Name);

@@ -323,13 +323,13 @@ namespace RocketSketch.ViewModel
                             {
                                 delay = (double)d;
                                 // For delay 5, burn start 0 and motor burnout 1.8, Time is 6.8.
-                                // With peak time 6.2, AbsBestDelay is |5 + 0 − 6.2| = 1.2.
+                                // With peak time 6.2, AbsBestDelay is |6.8 − 6.2| = 0.6.
                                 delays.Add(new DelayItem
                                 {
                                     Motor = i.Type,
                                     Delay = delay,
                                     Time = delay + burnStartTime + i.Type.BurnoutTime,
-                                    AbsBestDelay = Math.Abs(delay + burnStartTime - MaxAltitudeTime)
+                                    AbsBestDelay = Math.Abs(delay + burnStartTime + i.Type.BurnoutTime - MaxAltitudeTime)
                                 });
                             }
                     }

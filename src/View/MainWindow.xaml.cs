@@ -449,8 +449,9 @@ namespace RocketSketch.View
 
 		private void EnsureSpaceForHeader()
 		{
-			// Returns early when no range has been computed, so no inverted range is set.
-			if (max_value < min_value)
+			// Returns early when no range has been computed, so no inverted or empty range is
+			// set; a computed range spans at least -1 to 1.
+			if (max_value <= min_value)
 				return;
 
 			var delta = max_value - min_value;
@@ -532,8 +533,9 @@ namespace RocketSketch.View
 					if (res.R_Time.Count() > 0)
 						if (t.X >= 0 && t.X <= res.R_Time.Last())
 						{
-							// Finds the first sample whose time is after the cursor. That index
-							// selects the height and speed values shown in the status bar.
+							// Finds the first sample whose time is after the cursor, or the last
+							// sample when the cursor is on it. That index selects the height and
+							// speed values shown in the status bar.
 							int idx = 0;
 							foreach (double v in res.R_Time)
 							{
@@ -541,6 +543,7 @@ namespace RocketSketch.View
 									break;
 								idx++;
 							}
+							idx = Math.Min(idx, res.R_Time.Count() - 1);
 							msg = String.Format("{4}: {0}, {5}: {1}; {6}: {2}, {3}",
 								ToString(t.X, MSystem.SecondsDimension),
 								ToString(res.R_Height[idx], MSystem.MetersDimension),

@@ -70,6 +70,10 @@ namespace RocketSketch.View
 
         protected override void OnContentChanged(object oldContent, object newContent)
         {
+            // The base keeps the logical tree: the old content is removed as a child, the new one
+            // added.
+            base.OnContentChanged(oldContent, newContent);
+
             // ModalArea must be a DependencyObject. Any other non-null value makes this cast
             // throw.
             DependencyObject modalArea = (DependencyObject)ModalArea;

@@ -117,7 +117,7 @@ namespace RocketSketch.ViewModel
         double impulse_units = 1;
         public double ImpulseUnits { get { return impulse_units; } set { impulse_units = value; NotifyPropertyChanged("ImpulseUnits"); } }
     
-        string density_dimension = "kg/m^2";
+        string density_dimension = "kg/m^3";
         public string DensityDimension { get { return density_dimension; } set { density_dimension = value; NotifyPropertyChanged("DensityDimension"); } }
         double density_units = 1;
         public double DensityUnits { get { return density_units; } set { density_units = value; NotifyPropertyChanged("DensityUnits"); } }

@@ -116,12 +116,16 @@ namespace RocketSketch
         private static extern short RegisterClassEx
           (WNDCLASSEX lpWndClass);
 
-        private delegate int WindowProc
-          (IntPtr hWnd, int Msg, int wParam, int lParam);
+        [DllImport("User32.dll", CharSet = CharSet.Unicode)]
+        private static extern bool UnregisterClass
+          (string lpClassName, IntPtr hInstance);
+
+        private delegate IntPtr WindowProc
+          (IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
 
         [DllImport("User32.dll", CharSet = CharSet.Unicode)]
-        private static extern int DefWindowProc
-          (IntPtr hWnd, int Msg, int wParam, int lParam);
+        private static extern IntPtr DefWindowProc
+          (IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
 
         [DllImport("User32.dll", CharSet = CharSet.Unicode)]
         static extern IntPtr LoadCursor
@@ -249,7 +253,7 @@ namespace RocketSketch
                         if (pbGlobal == IntPtr.Zero)
                             throw new Exception("GlobalLock failed");
                         // Copy BITMAPINFOHEADER structure at the start of bitmap data
-                        IntPtr pPixels = (IntPtr)((int)pbGlobal + Marshal.SizeOf(typeof(BITMAPINFOHEADER)));
+                        IntPtr pPixels = pbGlobal + Marshal.SizeOf(typeof(BITMAPINFOHEADER));
                         ZeroMemory(pbGlobal,
                             Marshal.SizeOf(typeof(BITMAPINFOHEADER)));
                         Marshal.StructureToPtr(
@@ -338,8 +342,9 @@ namespace RocketSketch
             {
                 IntPtr pGlobal = GlobalLock(hGlobal);
                 CopyMemory(pGlobal, pFileInResource, size);
-                // With fDeleteOnRelease false, releasing the stream does not free hGlobal.
-                CreateStreamOnHGlobal(hGlobal, false, out pIStream);
+                GlobalUnlock(hGlobal);
+                // With fDeleteOnRelease true, releasing the stream also frees hGlobal.
+                CreateStreamOnHGlobal(hGlobal, true, out pIStream);
             }
             return pIStream;
         }
@@ -359,8 +364,11 @@ namespace RocketSketch
             int cx;
             int cy;
             CreateBitmapBits(resourceStream, out hbmpSplash, out cx, out cy);
-            // The second argument 1 is DIB_PAL_COLORS in DibColorTableType above.
+            Marshal.ReleaseComObject(resourceStream);
+            // The second argument 1 is DIB_PAL_COLORS in DibColorTableType above. The brush keeps
+            // its own copy of the DIB, so the block is freed at once.
             IntPtr hbrushSplash = CreateDIBPatternBrush(hbmpSplash, 1);
+            GlobalFree(hbmpSplash);
             // Register a window class for the splash window
             WNDCLASSEX wcx = new WNDCLASSEX();
             wcx.style = CS_HREDRAW | CS_VREDRAW;
@@ -384,7 +392,7 @@ namespace RocketSketch
                 int nX = (nScreenWidth - cx) / 2;
                 int nY = (nScreenHeight - cy) / 2;
                 _splashScreenHwnd = CreateWindowEx(
-                    (uint)(CS_HREDRAW | CS_VREDRAW),
+                    WS_EX_PALETTEWINDOW,
                     SplashScreenClassName,
                     string.Empty,
                     WS_POPUP | WS_VISIBLE,
@@ -400,12 +408,14 @@ namespace RocketSketch
         }
 
         /// <summary>
-        /// Destroys the splash window and clears the handle.
+        /// Destroys the splash window, clears the handle and unregisters the window class, which
+        /// also deletes its background brush, so a later Open can register it again.
         /// </summary>
         public void Close()
         {
             DestroyWindow(_splashScreenHwnd);
             _splashScreenHwnd = IntPtr.Zero;
+            UnregisterClass(SplashScreenClassName, Marshal.GetHINSTANCE(typeof(SplashScreen).Module));
         }
 
         private const string SplashScreenClassName = "WpfSplashScreen";

@@ -116,8 +116,7 @@ namespace RocketSketch.Data
                 var delays = new JArray();
                 foreach (var delay in Delays)
                 {
-                    double v = (double)delay;
-                    delays.Add(v);
+                    delays.Add(delay);
                 }
                 json["delays"] = delays;
             }

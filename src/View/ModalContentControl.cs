@@ -46,7 +46,7 @@ namespace RocketSketch.View
 
         public object ModalArea
         {
-            get { return (object)GetValue(ModalContentControl.ModalAreaProperty); }
+            get { return GetValue(ModalContentControl.ModalAreaProperty); }
             set { SetValue(ModalContentControl.ModalAreaProperty, value); }
         }
 

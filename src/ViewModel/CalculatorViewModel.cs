@@ -284,7 +284,7 @@ namespace RocketSketch.ViewModel
 
                 // Keeps the first index of the highest sample. If no height is above zero, the
                 // peak stays 0 at index 0.
-                for (iCnt = (int)res.R_Height.Count(), ii = 0; ii < iCnt; ii++)
+                for (iCnt = res.R_Height.Count(), ii = 0; ii < iCnt; ii++)
                 {
                     if (res.R_Height[ii] > max_h)
                     {
@@ -313,15 +313,13 @@ namespace RocketSketch.ViewModel
                     // Burn times come from the library and are valid only after lcl_Calculate has
                     // run.
                     double burnStartTime = lcl_StartBurnTime(0);
-                    double delay;
 
                     // Only motors of the first stage contribute ejection delays.
                     foreach (MotorMountingViewModel i in Task.Stages.First().Motors)
                     {
                         if (i.Type != null && i.Type.Delays != null)
-                            foreach (double d in i.Type.Delays)
+                            foreach (double delay in i.Type.Delays)
                             {
-                                delay = (double)d;
                                 // For delay 5, burn start 0 and motor burnout 1.8, Time is 6.8.
                                 // With peak time 6.2, AbsBestDelay is |6.8 − 6.2| = 0.6.
                                 delays.Add(new DelayItem

@@ -53,10 +53,9 @@ namespace RocketSketch.ViewModel
                 search_filter = value;
                 NotifyPropertyChanged("SearchFilter");
 
-                string text = value;
                 // The search text is a case-insensitive regular expression, so "h1" matches names
                 // like "H128".
-                search_regex = new Regex(text, RegexOptions.IgnoreCase);
+                search_regex = new Regex(value, RegexOptions.IgnoreCase);
                 // The view exists only after the first load; until then the stored regex is simply
                 // applied once the view is created.
                 if (matching_motors != null)

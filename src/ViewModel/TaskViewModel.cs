@@ -409,22 +409,22 @@ namespace RocketSketch.ViewModel
         public bool Save(string filename)
         {
             JObject obj = new JObject();
-            obj["cw_value"] = (double)CWValue;
+            obj["cw_value"] = CWValue;
 
-            obj["resolution"] = (double)Settings.Resolution;
-            obj["air_density"] = (double)Settings.AirDensity;
-            obj["gravity"] = (double)Settings.Gravity;
-            obj["ramp_height"] = (double)Settings.RampHeight;
-            obj["ramp_force"] = (double)Settings.RampForce;
+            obj["resolution"] = Settings.Resolution;
+            obj["air_density"] = Settings.AirDensity;
+            obj["gravity"] = Settings.Gravity;
+            obj["ramp_height"] = Settings.RampHeight;
+            obj["ramp_force"] = Settings.RampForce;
 
             JArray json_stages = new JArray();
             foreach (StageViewModel stage in stages)
             {
                 JObject json_stage = new JObject();
-                json_stage["weight"] = (double)stage.Weight;
-                json_stage["diameter"] = (double)stage.Diameter;
-                json_stage["area"] = (double)stage.Area;
-                json_stage["delay"] = (double)stage.Delay;
+                json_stage["weight"] = stage.Weight;
+                json_stage["diameter"] = stage.Diameter;
+                json_stage["area"] = stage.Area;
+                json_stage["delay"] = stage.Delay;
 
                 JArray json_color = new JArray();
                 json_color.Add(new JValue((int)stage.Color.R));

@@ -359,15 +359,14 @@ namespace RocketSketch
             IntPtr hInstance = Marshal.GetHINSTANCE(
                 typeof(SplashScreen).Module);
             
-            System.Runtime.InteropServices.ComTypes.IStream resourceStream = GetHBitmapFromResource(hInstance, SplashScreenResourceType, 101);
+            System.Runtime.InteropServices.ComTypes.IStream resourceStream = GetHBitmapFromResource(hInstance, SplashScreenResourceType, SplashScreenResourceId);
             IntPtr hbmpSplash;
             int cx;
             int cy;
             CreateBitmapBits(resourceStream, out hbmpSplash, out cx, out cy);
             Marshal.ReleaseComObject(resourceStream);
-            // The second argument 1 is DIB_PAL_COLORS in DibColorTableType above. The brush keeps
-            // its own copy of the DIB, so the block is freed at once.
-            IntPtr hbrushSplash = CreateDIBPatternBrush(hbmpSplash, 1);
+            // The brush keeps its own copy of the DIB, so the block is freed at once.
+            IntPtr hbrushSplash = CreateDIBPatternBrush(hbmpSplash, (int)DibColorTableType.DIB_PAL_COLORS);
             GlobalFree(hbmpSplash);
             // Register a window class for the splash window
             WNDCLASSEX wcx = new WNDCLASSEX();

@@ -330,7 +330,7 @@ namespace RocketSketch
         /// Copies the raw resource bytes into a new global block and wraps that block in a stream.
         /// The result is null when GlobalAlloc fails.
         /// </summary>
-        private System.Runtime.InteropServices.ComTypes.IStream GetHBitmapFromResource(IntPtr hInstance, string resourceType, int resourceId)
+        private System.Runtime.InteropServices.ComTypes.IStream GetStreamFromResource(IntPtr hInstance, string resourceType, int resourceId)
         {
             System.Runtime.InteropServices.ComTypes.IStream pIStream = null;
             IntPtr hRsrc = FindResource(hInstance, resourceId, resourceType);
@@ -359,15 +359,15 @@ namespace RocketSketch
             IntPtr hInstance = Marshal.GetHINSTANCE(
                 typeof(SplashScreen).Module);
             
-            System.Runtime.InteropServices.ComTypes.IStream resourceStream = GetHBitmapFromResource(hInstance, SplashScreenResourceType, SplashScreenResourceId);
-            IntPtr hbmpSplash;
+            System.Runtime.InteropServices.ComTypes.IStream resourceStream = GetStreamFromResource(hInstance, SplashScreenResourceType, SplashScreenResourceId);
+            IntPtr hDibSplash;
             int cx;
             int cy;
-            CreateBitmapBits(resourceStream, out hbmpSplash, out cx, out cy);
+            CreateBitmapBits(resourceStream, out hDibSplash, out cx, out cy);
             Marshal.ReleaseComObject(resourceStream);
             // The brush keeps its own copy of the DIB, so the block is freed at once.
-            IntPtr hbrushSplash = CreateDIBPatternBrush(hbmpSplash, (int)DibColorTableType.DIB_PAL_COLORS);
-            GlobalFree(hbmpSplash);
+            IntPtr hbrushSplash = CreateDIBPatternBrush(hDibSplash, (int)DibColorTableType.DIB_PAL_COLORS);
+            GlobalFree(hDibSplash);
             // Register a window class for the splash window
             WNDCLASSEX wcx = new WNDCLASSEX();
             wcx.style = CS_HREDRAW | CS_VREDRAW;

@@ -249,7 +249,7 @@ namespace RocketSketch.View
 		{
 			Startup.CloseSplashScreen();
 
-			Calc.Task.PropertyChanged += new PropertyChangedEventHandler(MainWindow_PropertyChanged);
+			Calc.Task.PropertyChanged += new PropertyChangedEventHandler(Task_PropertyChanged);
 			Calc.PropertyChanged += new PropertyChangedEventHandler(Calc_PropertyChanged);
 
 			scroller.ScrollChanged += new ScrollChangedEventHandler(scroller_ScrollChanged);
@@ -305,7 +305,7 @@ namespace RocketSketch.View
 			}
 		}
 
-		private void MainWindow_PropertyChanged(object sender, PropertyChangedEventArgs e)
+		private void Task_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			if (e.PropertyName == "NeedsRecalculation")
 			{
@@ -394,24 +394,24 @@ namespace RocketSketch.View
 					double burnoutTime = Calc.BurnoutTime;
 					double recTime = Calc.MaxAltitudeTime;
 
-					int mc = 0;
-					int mcc = Calc.Delays.Count;
+					int delayIndex = 0;
+					int delayCount = Calc.Delays.Count;
 
 					foreach (DelayItem d in Calc.Delays)
 					{
-						Segment recSegment = new Segment(new Point(d.Time, min_value), new Point(d.Time, max_value));
-						recSegment.StrokeThickness = 1;
-						recSegment.Stroke = Brushes.MediumBlue;
-						recSegment.StrokeDashArray = new DoubleCollection() {2};
-						plotter.Children.Add(recSegment);
+						Segment delaySegment = new Segment(new Point(d.Time, min_value), new Point(d.Time, max_value));
+						delaySegment.StrokeThickness = 1;
+						delaySegment.Stroke = Brushes.MediumBlue;
+						delaySegment.StrokeDashArray = new DoubleCollection() {2};
+						plotter.Children.Add(delaySegment);
 
 						// Staggers the delay labels vertically so they do not overlap. For
 						// example, with 4 delays and a maximum of 200, the labels sit at 0, 50,
 						// 100 and 150.
-						var rMarker = new CustomMarker(new Point(d.Time, mc * max_value / mcc), String.Format("{0}:{1:0.}", d.Motor.Name, d.Delay), Brushes.Black, Brushes.MediumBlue);
-						plotter.Children.Add(rMarker);
+						var delayMarker = new CustomMarker(new Point(d.Time, delayIndex * max_value / delayCount), String.Format("{0}:{1:0.}", d.Motor.Name, d.Delay), Brushes.Black, Brushes.MediumBlue);
+						plotter.Children.Add(delayMarker);
 
-						mc++;
+						delayIndex++;
 					}
 
 					// The recovery marker is drawn only when the peak is above the launch ramp.
@@ -521,7 +521,7 @@ namespace RocketSketch.View
 			Point p = e.GetPosition(plotter);
 			// Shifts the mouse X by the vertical axis width so the screen point matches the
 			// viewport's coordinate origin before converting it to data coordinates.
-			p.X -= dateAxis.ActualWidth;
+			p.X -= verticalAxis.ActualWidth;
 
 			CoordinateTransform ct = plotter.Viewport.Transform;
 			Point t = p.ScreenToData(ct);

@@ -47,44 +47,44 @@ namespace RocketSketch.Data
             {
                 using (StreamReader file = File.OpenText(filename))
                 {
-                    JArray o = (JArray)JToken.ReadFrom(new JsonTextReader(file));
-                    for (int i = 0; i < o.Count; i++)
+                    JArray json_motors = (JArray)JToken.ReadFrom(new JsonTextReader(file));
+                    for (int i = 0; i < json_motors.Count; i++)
                     {
                         Motor motor = new Motor();
-                        motor.Name = o[i]["name"].ToString();
-                        motor.Producer = o[i]["producer"].ToString();
+                        motor.Name = json_motors[i]["name"].ToString();
+                        motor.Producer = json_motors[i]["producer"].ToString();
 
-                        double weight_all = (double)o[i]["weight_common"];
-                        double weight_powder = (double)o[i]["weight_propellant"];
+                        double weight_all = (double)json_motors[i]["weight_common"];
+                        double weight_powder = (double)json_motors[i]["weight_propellant"];
                         // weight_common is the full motor, so 24.0 total with 12.5 propellant gives a
                         // BodyWeight of 11.5.
                         motor.BodyWeight = weight_all - weight_powder;
                         motor.PropellantWeight = weight_powder;
-                        motor.Diameter = (double)o[i]["diameter"];
-                        motor.Length = (double)o[i]["length"];
+                        motor.Diameter = (double)json_motors[i]["diameter"];
+                        motor.Length = (double)json_motors[i]["length"];
 
                         List<Point> curve = new List<Point>();
                         // Each point is a two-element array [x, y], kept in file order.
-                        JArray c = (JArray)o[i]["curve"];
-                        for (int j = 0; j < c.Count; j++)
+                        JArray json_curve = (JArray)json_motors[i]["curve"];
+                        for (int j = 0; j < json_curve.Count; j++)
                         {
                             curve.Add(new Point
                             {
-                                X = (double)c[j][0],
-                                Y = (double)c[j][1]
+                                X = (double)json_curve[j][0],
+                                Y = (double)json_curve[j][1]
                             });
                         }
 
                         motor.ThrustCurve = curve.ToArray();
 
-                        JArray d = (JArray)o[i]["delays"];
+                        JArray json_delays = (JArray)json_motors[i]["delays"];
                         // A missing or empty "delays" entry gives null, never an empty array.
-                        if (d != null && d.Count > 0)
+                        if (json_delays != null && json_delays.Count > 0)
                         {
-                            motor.Delays = new double[d.Count];
+                            motor.Delays = new double[json_delays.Count];
 
-                            for(int k = 0; k < d.Count; k++)
-                                motor.Delays[k] = (double)d[k];
+                            for(int k = 0; k < json_delays.Count; k++)
+                                motor.Delays[k] = (double)json_delays[k];
                         }
                         else
                         {

@@ -53,14 +53,14 @@ namespace RocketSketch.View
         {
             // Removals are gathered first because removing from plotter.Children while enumerating
             // it would break the enumeration.
-            List<object> l = new List<object>();
+            List<object> removeNodes = new List<object>();
 
-            foreach (var obj in plotter.Children)
-                if (obj is LineGraph || obj is Segment || obj is CustomMarker || obj is PointMarker)
-                    l.Add(obj);
+            foreach (var child in plotter.Children)
+                if (child is LineGraph || child is Segment || child is CustomMarker || child is PointMarker)
+                    removeNodes.Add(child);
 
-            foreach (var o in l)
-                plotter.Children.Remove(o as IPlotterElement);
+            foreach (var node in removeNodes)
+                plotter.Children.Remove(node as IPlotterElement);
 
             int index = 0;
 
@@ -70,10 +70,10 @@ namespace RocketSketch.View
                 // Blue again.
                 plotter.AddLineGraph(selectedmotor.ThrustCurve.AsDataSource(), colors[index % colors.Length], 2, selectedmotor.Name);
 
-                SolidColorBrush b = new SolidColorBrush(colors[index % colors.Length]);
+                SolidColorBrush brush = new SolidColorBrush(colors[index % colors.Length]);
 
                 foreach (Point pt in selectedmotor.ThrustCurve)
-                    plotter.Children.Add(new PointMarker(pt, b));
+                    plotter.Children.Add(new PointMarker(pt, brush));
 
                 // At most ten motors are drawn, and the 8th to 10th reuse the first three colours.
                 if ((index = index + 1) >= 10)

@@ -122,18 +122,18 @@ namespace RocketSketch.View
 
         private static void element_LostFocus(object sender, RoutedEventArgs e)
         {
-            FrameworkElement uctl = (FrameworkElement)sender;
+            FrameworkElement element = (FrameworkElement)sender;
 
             // Assumes the named property has a binding; without one, be is null and the next line
             // throws.
-            BindingExpression be = uctl.GetBindingExpression(GetUpdateOnLostFocus(uctl));
+            BindingExpression be = element.GetBindingExpression(GetUpdateOnLostFocus(element));
             Binding b = be.ParentBinding;
 
-            ProxyConverter tb = b.Converter as ProxyConverter;
+            ProxyConverter converter = b.Converter as ProxyConverter;
 
-            if (tb != null)
+            if (converter != null)
             {
-                tb.user_string = null;
+                converter.user_string = null;
                 be.UpdateTarget();
             }
         }

@@ -315,19 +315,19 @@ namespace RocketSketch.ViewModel
                     double burnStartTime = lcl_StartBurnTime(0);
 
                     // Only motors of the first stage contribute ejection delays.
-                    foreach (MotorMountingViewModel i in Task.Stages.First().Motors)
+                    foreach (MotorMountingViewModel mounting in Task.Stages.First().Motors)
                     {
-                        if (i.Type != null && i.Type.Delays != null)
-                            foreach (double delay in i.Type.Delays)
+                        if (mounting.Type != null && mounting.Type.Delays != null)
+                            foreach (double delay in mounting.Type.Delays)
                             {
                                 // For delay 5, burn start 0 and motor burnout 1.8, Time is 6.8.
                                 // With peak time 6.2, AbsBestDelay is |6.8 − 6.2| = 0.6.
                                 delays.Add(new DelayItem
                                 {
-                                    Motor = i.Type,
+                                    Motor = mounting.Type,
                                     Delay = delay,
-                                    Time = delay + burnStartTime + i.Type.BurnoutTime,
-                                    AbsBestDelay = Math.Abs(delay + burnStartTime + i.Type.BurnoutTime - MaxAltitudeTime)
+                                    Time = delay + burnStartTime + mounting.Type.BurnoutTime,
+                                    AbsBestDelay = Math.Abs(delay + burnStartTime + mounting.Type.BurnoutTime - MaxAltitudeTime)
                                 });
                             }
                     }
@@ -439,11 +439,11 @@ namespace RocketSketch.ViewModel
 
                 // Mountings with no type, no thrust curve or a count of zero or less are left out,
                 // but the stage itself is still sent.
-                foreach (MotorMountingViewModel n in stage.Motors)
-                    if (n.Count > 0 && n.Type != null && n.Type.ThrustCurve != null)
-                        lcl_AddMotorData(i, n.Count, n.Type.BodyWeight, n.Type.PropellantWeight,
-                            n.Type.ThrustCurve.Count(), n.Type.ThrustCurve.Select(p => p.Y).ToArray(),
-                            n.Type.ThrustCurve.Select(p => p.X).ToArray());
+                foreach (MotorMountingViewModel mounting in stage.Motors)
+                    if (mounting.Count > 0 && mounting.Type != null && mounting.Type.ThrustCurve != null)
+                        lcl_AddMotorData(i, mounting.Count, mounting.Type.BodyWeight, mounting.Type.PropellantWeight,
+                            mounting.Type.ThrustCurve.Count(), mounting.Type.ThrustCurve.Select(p => p.Y).ToArray(),
+                            mounting.Type.ThrustCurve.Select(p => p.X).ToArray());
 
                 ++i;
             }

@@ -69,7 +69,7 @@ namespace RocketSketch.Data
                         foreach (string delay in delay_ar)
                         {
                             // Parsing uses the invariant culture so that "." is always the decimal
-                            // separator. A non-numeric entry throws here, outside the try block.
+                            // separator. A non-numeric entry throws here, and the file is skipped.
                             double d = double.Parse(delay, System.Globalization.CultureInfo.InvariantCulture);
                             if (d > 0) vals.Add(d);
                         }
